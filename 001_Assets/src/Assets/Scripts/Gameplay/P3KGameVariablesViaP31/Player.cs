@@ -1,0 +1,21 @@
+using System;
+using UnityEngine;
+using Random=UnityEngine.Random;
+
+	public enum STUNT
+	{ 
+	    NONE,
+	    BOOST,
+	    HIGHCHAIR,
+	    JUMP,
+	    DRIFT_L,
+	    DRIFT_R,
+	//-------------
+	    STUNT_COUNT
+	}
+	
+	
+	public enum SIGN
+	{ NONE,
+	  CIRCLE,
+	  TRIANGLE }

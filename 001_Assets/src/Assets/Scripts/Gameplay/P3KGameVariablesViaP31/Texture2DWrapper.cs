@@ -1,0 +1,4 @@
+using UnityEngine;
+
+	public enum THEME
+	{ SPRING, SUMMER, WINTER, RAINING }
