@@ -82,8 +82,8 @@ public class MessageBox : MonoBehaviour
         public void Show(MSGTYPE msgType,
                                          string msgHeader,
                                          string msgContent,
-                                         DelegateOnClickOK callerOnClickOK,
-                                         DelegateOnClickCancel callerOnClickCancel
+                                         DelegateOnClickOK callerOnClickOK = null,
+                                         DelegateOnClickCancel callerOnClickCancel = null
                                   )
         {
                 if (enabled)

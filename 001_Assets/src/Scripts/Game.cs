@@ -73,8 +73,8 @@ public class Game : MonoBehaviour
 	{
 		get { return distance; }
 		set {
+			tempLifetimeDistance	+= value - distance;
 			distance			= value;
-			tempLifetimeDistance	+= distance;
 		}
 	}
 	
@@ -219,7 +219,7 @@ public class Game : MonoBehaviour
 		}
 	}
 
-	public static	void AddTime( float t, int o )
+	public static	void AddTime( float t, int o = 0 )
 	{
 		timeLeft				+= t;
 		oilsPicked				+= o;

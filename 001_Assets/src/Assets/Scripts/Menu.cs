@@ -684,10 +684,10 @@ public class Menu : MonoBehaviour {
 			GUI.Label(r,"Calling url:" + ServerManager.rawURL + ServerData.version1);
 			r.y += r.height;
 			GUI.Label(r,"Stunt unlocked " +
-						"JUMP:" + GlobalSettings.stuntsUnlocked.IsEnabled ( (int)SP.STUNT_TYPE.TYPE_JUMP ) + " " +
-						"WHEELIE:" + GlobalSettings.stuntsUnlocked.IsEnabled ( (int)SP.STUNT_TYPE.TYPE_WHEELIE ) + " " +
-						"CHAIR:" + GlobalSettings.stuntsUnlocked.IsEnabled ( (int)SP.STUNT_TYPE.TYPE_CHAIR ) + " " +
-						"DRIFT:" + GlobalSettings.stuntsUnlocked.IsEnabled ( (int)SP.STUNT_TYPE.TYPE_DRIFT )
+						"JUMP:" + GlobalSettings.stuntsUnlocked.IsEnabled ( GlobalSettings.STUNT_JUMPER ) + " " +
+						"WHEELIE:" + GlobalSettings.stuntsUnlocked.IsEnabled ( GlobalSettings.STUNT_WHEELIE ) + " " +
+						"CHAIR:" + GlobalSettings.stuntsUnlocked.IsEnabled ( GlobalSettings.STUNT_HIGHCHAIR ) + " " +
+						"DRIFT:" + GlobalSettings.stuntsUnlocked.IsEnabled ( GlobalSettings.STUNT_DRIFT )
 					 );
 		}
 	}

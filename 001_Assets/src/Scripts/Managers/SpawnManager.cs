@@ -91,7 +91,7 @@ public class SpawnManager : MonoBehaviour {
 					//Spawn mid-way cars randomly after 500 meters
 					if(Random.Range(0, 10) < 7 || Game.Distance > 500.0f) {
 						if(Game.stuntMode) {
-							if(GlobalSettings.stuntsUnlocked.IsEnabled(STUNT.ONE_WHEEL_MOVE) && timeAccRamp >= SPAWN_RAMP_INTERVAL) {
+							if(GlobalSettings.stuntsUnlocked.IsEnabled(GlobalSettings.STUNT_JUMPER) && timeAccRamp >= SPAWN_RAMP_INTERVAL) {
 								Vector3 offsetRamp = Vector3.forward * 5;
 								rampManager.Spawn(offsetRamp, -1, oilManager.LastSpawnedSpawnPoint);
 								coinOnRampManager.Spawn(offsetRamp, -1, oilManager.LastSpawnedSpawnPoint);
@@ -106,7 +106,7 @@ public class SpawnManager : MonoBehaviour {
 					int unusedSpawnPointId = carManager.GetUnusedSpawnPointId();
 					if(unusedSpawnPointId != -1) {
 						int coinStraightPosId = -1;
-						if(GlobalSettings.stuntsUnlocked.IsEnabled(STUNT.BOOST_4DRIFT)) {
+						if(GlobalSettings.stuntsUnlocked.IsEnabled(GlobalSettings.STUNT_DRIFT)) {
 							switch (unusedSpawnPointId) {
 							case 0:
 								coinStraightPosId = Random.Range(0, 3) < 1 ? COIN_STRAIGHT_LEFT : COIN_4DRIFT_LEFT;
@@ -141,7 +141,7 @@ public class SpawnManager : MonoBehaviour {
 							if(!Game.stuntMode) {
 								coinManager.Spawn(coinWOFHorizOffset, coinStraightPosId);
 							} else {
-								if(GlobalSettings.stuntsUnlocked.IsEnabled(STUNT.WHEEL_ON_FIRE) && timeAccWheelOnFire >= SPAWN_WHEEL_ON_FIRE_INTERVAL) {
+								if(GlobalSettings.stuntsUnlocked.IsEnabled(GlobalSettings.STUNT_WHEELIE) && timeAccWheelOnFire >= SPAWN_WHEEL_ON_FIRE_INTERVAL) {
 									timeAccWheelOnFire = Random.Range(-SPAWN_WHEEL_ON_FIRE_RANDINTERVAL, SPAWN_WHEEL_ON_FIRE_RANDINTERVAL);
 									wheelOnFireManager.Spawn(coinWOFHorizOffset, coinStraightPosId);
 								} else {
@@ -153,7 +153,7 @@ public class SpawnManager : MonoBehaviour {
 					
 				}else{
 					int coinRampPosId = -1;
-					if(GlobalSettings.stuntsUnlocked.IsEnabled(STUNT.BOOST_4DRIFT)) {
+					if(GlobalSettings.stuntsUnlocked.IsEnabled(GlobalSettings.STUNT_DRIFT)) {
 						if(Random.Range(0, 3) < 1) {	
 							coinRampPosId = -1;	//draw no coins
 						} else {

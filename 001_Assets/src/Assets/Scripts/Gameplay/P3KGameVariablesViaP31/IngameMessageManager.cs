@@ -12,4 +12,5 @@ using UnityEngine;
 		SYSTEM = 0,
 		WARN_COOLDOWN_HIGHCHAIR,
 		WARN_COOLDOWN_DRIFT,
+		NONE,
 	}

@@ -11,7 +11,9 @@ using Random=UnityEngine.Random;
 	    DRIFT_L,
 	    DRIFT_R,
 	//-------------
-	    STUNT_COUNT
+	    STUNT_COUNT,
+	    WHEELIE = BOOST,
+	    RAMP = JUMP
 	}
 	
 	

@@ -1,4 +1,0 @@
-using UnityEngine;
-
-	public enum THEME
-	{ SPRING, SUMMER, WINTER, RAINING }
