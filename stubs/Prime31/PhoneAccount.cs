@@ -1,5 +1,6 @@
 // Stand-in for the Facebook account signed in on the phone (Prime31's plugin asks the Facebook app for it):
-// the account and its friends come from the data file named by the environment variable TTX_DATA; the session lives in memory.
+// the account and its friends come from the data file named by the environment variable TTX_DATA; the session is kept
+// in the app's storage, as Facebook's SDK keeps it on the phone.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,26 +24,26 @@ namespace Prime31
 
 	static class PhoneAccount
 	{
-		static readonly object gate = new object();
 		static bool loaded;
-		static string loadedFrom;
 		static Account account;
 		static Account session;
 		static string token = string.Empty, appToken = string.Empty;
 		static int logins, posts;
 
-		// the file is read when first needed, and again only when TTX_DATA names another file; a new file ends the session
+		// Facebook keeps the session on the phone between runs, as its SDK caches the token in the app's storage
+		static string Cache { get { return Path.Combine(UnityEngine.Application.persistentDataPath, "FacebookSession.txt"); } }
+
+		// the file is read when first needed; a session cached for its account is open again
 		static void Load()
 		{
-			string path = Environment.GetEnvironmentVariable("TTX_DATA");
-			if (loaded && path == loadedFrom)
+			if (loaded)
 				return;
 			loaded = true;
-			loadedFrom = path;
-			EndSession();
-			account = Read(path);
+			account = Read(Environment.GetEnvironmentVariable("TTX_DATA"));
+			string[] cached = File.Exists(Cache) ? File.ReadAllLines(Cache) : new string[0];
+			if (account != null && cached.Length == 2 && cached[0] == account.Id && int.TryParse(cached[1], out logins))
+				Open();
 		}
-
 		static Account Read(string path)
 		{
 			if (string.IsNullOrEmpty(path))
@@ -98,81 +99,54 @@ namespace Prime31
 			return Convert.ToHexStringLower(SHA256.HashData(Encoding.UTF8.GetBytes(text))).Substring(0, 40);
 		}
 
-		static void EndSession()
+		static void Open()
 		{
-			session = null;
-			token = appToken = string.Empty;
+			session = account;
+			token = Hash("user:" + account.Id + ":" + logins);
+			appToken = Hash("app:" + account.Id + ":" + logins);
 		}
 
 		// the account now signed in, or null when the login failed (no account on this phone)
 		public static Account Login()
 		{
-			lock (gate)
-			{
-				Load();
-				EndSession();
-				if (account == null)
-					return null;
-				logins++;
-				session = account;
-				token = Hash("user:" + account.Id + ":" + logins);
-				appToken = Hash("app:" + account.Id + ":" + logins);
-				return session;
-			}
+			Load();
+			if (account == null)
+				return null;
+			logins++;
+			Open();
+			File.WriteAllLines(Cache, new string[] { account.Id, logins.ToString() });
+			return session;
 		}
 
 		public static Account Logout()
 		{
-			lock (gate)
-			{
-				Load();
-				Account was = session;
-				EndSession();
-				return was;
-			}
+			Load();
+			Account was = session;
+			session = null;
+			token = appToken = string.Empty;
+			File.Delete(Cache);
+			return was;
 		}
 
 		// the account of the open session, or null
 		public static Account Session
 		{
-			get
-			{
-				lock (gate)
-				{
-					Load();
-					return session;
-				}
-			}
+			get { Load(); return session; }
 		}
 
 		public static string Token
 		{
-			get
-			{
-				lock (gate)
-				{
-					Load();
-					return token;
-				}
-			}
+			get { Load(); return token; }
 		}
 
 		public static string AppToken
 		{
-			get
-			{
-				lock (gate)
-				{
-					Load();
-					return appToken;
-				}
-			}
+			get { Load(); return appToken; }
 		}
 
 		public static int NextPost()
 		{
-			lock (gate)
-				return ++posts;
+			return ++posts;
 		}
 	}
 
