@@ -10,13 +10,15 @@ static class TestScenes
 
 	public static void Register()
 	{
-		Host.AddLevel("AnimationTest", () => Model(bikeClips, bikeLengths).AddComponent<AnimationTest>());
-		Host.AddLevel("DebugAnimationList", () =>
+		// AnimationTest's buttons play the clips, DebugAnimationList shows their time
+		System.Action animations = () =>
 		{
 			GameObject model = Model(bikeClips, bikeLengths);
+			model.AddComponent<AnimationTest>();
 			model.AddComponent<DebugAnimationList>().skin = Art.Skin("debugSkin");
-			model.GetComponent<Animation>().Play();
-		});
+		};
+		Host.AddLevel("AnimationTest", animations);
+		Host.AddLevel("DebugAnimationList", animations);
 		Host.AddLevel("AnimationLayerController", () => Model(layerClips, layerLengths).AddComponent<AnimationLayerController>());
 		Host.AddLevel("MaterialOffsetAnimator", () =>
 		{
