@@ -15,11 +15,12 @@ public class RideTests
 		return float.Parse(Regex.Match(screen, "label: " + label + " 0*([0-9.]+)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
 	}
 
-	// the default data file with the phone's player at another game mode
-	public static string DataWithGameMode(int mode)
+	// the default data file with the phone's player at another game mode, or another phone's account
+	public static string DataWithGameMode(int mode, string phone = "100001")
 	{
 		JsonNode data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")));
 		data["players"][0]["game_mode"] = mode;
+		data["phone"] = phone;
 		string path = Path.Combine(Path.GetTempPath(), "ttx-data-" + Guid.NewGuid().ToString("N") + ".json");
 		File.WriteAllText(path, data.ToJsonString());
 		return path;
@@ -45,6 +46,8 @@ public class RideTests
 		Assert.Contains("label: Best Score Sent\nlabel: Your best score is " + score + ".", r.Last);
 		Assert.True(coins > 0 && Run.Count(r.Err, "plays PickupCoin") == coins);
 		Assert.True(Run.Count(r.Err, "plays PickupOil") > 0);	// each oil can adds time
+		Assert.Contains("plays CarPass", r.Err);
+		Assert.NotNull(r.Find("AdsLeft") ?? r.Find("AdsRight"));	// a billboard on the road
 		Assert.Equal(distance, score / 2);				// the score is the distance times the multiplier of 2
 		string saved = r.File("UserAchievement.xml");
 		Assert.Contains("<Coins amount=\"" + (500 + coins) + "\" />", saved);
@@ -127,6 +130,9 @@ public class RideTests
 		Assert.Equal(3f + 1.2f, (float)r.Component("Player", "MotorcycleController").accel);
 		Assert.NotNull(r.Find("WinterTileA_0") ?? r.Find("WinterTileB_0"));
 		Assert.Null(r.Find("SpringTileA_0") ?? r.Find("SpringTileB_0"));
+		Run rain = Run.Example(Run.ToMainMenu + "click Settings\nslider 4 3\nclick Back\n");
+		Assert.NotNull(rain.Find("Rain"));
+		Assert.Equal(0.6f * 139 / 255, (float)rain.Component("Sun", "Light").color.r, 4);
 	}
 
 	[Fact]
