@@ -210,14 +210,9 @@ static class GameScene
 		RampManager ramps = player.AddComponent<RampManager>();
 		CoinOnRampManager coinsOnRamps = player.AddComponent<CoinOnRampManager>();
 
-		GameObject model = Art.Go("Model", player.transform, Vector3.zero);
-		model.AddComponent<MeshRenderer>().sharedMaterial = Art.Mat("Skin1Hi");
-		Art.Anim(model, clips, clipLengths, AnimationController.IDLE, AnimationController.BOOST, AnimationController.HIGHCHAIR, AnimationController.DRIFT_L, AnimationController.DRIFT_R);
-		AnimationController anim = model.AddComponent<AnimationController>();
-		anim.isPlayer = true;
-		anim.mc = mc;
+		AnimationController anim = Rider("Model", player.transform, "Skin1Hi", mc, true);
 		mc.animationController = anim;
-		mc.model = model.transform;
+		mc.model = anim.transform;
 
 		tiles.springTemplates = new GameObject[] { Tile("SpringTileA", true), Tile("SpringTileB", false) };
 		tiles.summerTemplates = new GameObject[] { Tile("SummerTileA", true), Tile("SummerTileB", false) };
@@ -253,6 +248,18 @@ static class GameScene
 		wheelOnFire.numInstances = 2;
 		wheelOnFire.spawnPoints = byCoinId;
 		return player;
+	}
+
+	// a rider's model: its clips and the AnimationController that plays them
+	static AnimationController Rider(string name, Transform parent, string skin, MotorcycleController mc, bool isPlayer)
+	{
+		GameObject model = Art.Go(name, parent, Vector3.zero);
+		model.AddComponent<MeshRenderer>().sharedMaterial = Art.Mat(skin);
+		Art.Anim(model, clips, clipLengths, AnimationController.IDLE, AnimationController.BOOST, AnimationController.HIGHCHAIR, AnimationController.DRIFT_L, AnimationController.DRIFT_R);
+		AnimationController anim = model.AddComponent<AnimationController>();
+		anim.isPlayer = isPlayer;
+		anim.mc = mc;
+		return anim;
 	}
 
 	static GameObject Pickup<T>(string name) where T : Pickup, new()
@@ -301,11 +308,7 @@ static class GameScene
 	{
 		GameObject go = new GameObject("NPC");
 		NPCController npc = go.AddComponent<NPCController>();
-		GameObject model = Art.Go("NPCModel", go.transform, Vector3.zero);
-		model.AddComponent<MeshRenderer>().sharedMaterial = Art.Mat("NPCSkin");
-		Art.Anim(model, clips, clipLengths, AnimationController.IDLE, AnimationController.BOOST, AnimationController.HIGHCHAIR, AnimationController.DRIFT_L, AnimationController.DRIFT_R);
-		AnimationController anim = model.AddComponent<AnimationController>();
-		anim.mc = mc;
+		AnimationController anim = Rider("NPCModel", go.transform, "NPCSkin", mc, false);
 		npc.mySkin = Art.Skin("npcSkin", "TextMiddleCenterOrange");
 		npc.mc = mc;
 		npc.myAnimController = anim;
@@ -318,7 +321,7 @@ static class GameScene
 			npc.wayPoints[i] = new WaypointProp();
 			npc.wayPoints[i].transform = lanes[i].transform;
 		}
-		npc.leaningTransform = model.transform;
+		npc.leaningTransform = anim.transform;
 		npc.nameBoxTransform = Art.Go("NameBox", go.transform, new Vector3(0, 1.6f, 0)).transform;
 		player.GetComponent<SpawnManager>().npcController = npc;
 		go.active = false;
