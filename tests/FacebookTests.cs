@@ -53,6 +53,14 @@ public class FacebookTests
 	}
 
 	[Fact]
+	public void SharingWithoutAnAccountFailsAndSaysWhy()
+	{
+		Run r = Run.Example("wait 2.5\ntap 500 400\nclick Classic\n" + AfterTimeOver + "click Facebook\nclick OK\nwait 0.2\nshow\n", "--data", RideTests.DataWithGameMode(4, null));
+		Assert.Contains("box: Posting to Facebook has failed.\\nNo Facebook account is signed in on this phone", r.Last);
+		Assert.Contains("sharedToFacebookOnce=\"False\"", r.File("UserAchievement.xml"));
+	}
+
+	[Fact]
 	public void SharingASkinPostsIt()
 	{
 		Run r = Run.Example(Run.ToMainMenu + "click Custom\nclick Facebook\nclick OK\n");

@@ -33,6 +33,7 @@ public class RideTests
 		Assert.InRange(Number(r.Screens[0], "Distance"), 5.0f, 5.5f);		// 2 s at 2.6 m/s2: 3 m/s2 less 0.4 of the default engine setting
 		Assert.True(Number(r.Screens[1], "Distance") > Number(r.Screens[0], "Distance") + 10);
 		Assert.True(Number(r.Screens[1], "Score") > Number(r.Screens[0], "Score"));
+		Assert.Matches("label: Distance [0-9]{5}\\.[0-9]{2}m\n", r.Screens[1]);	// the odometer
 		Assert.Equal(16.5f, Number(r.Screens[1], "Time"));
 		Assert.True(r.Find("Player").transform.position.x > 1.5f);	// moved over to the right lane
 	}
