@@ -78,8 +78,9 @@ public class RideTests
 	[Fact]
 	public void DriftNeedsGameModeFourAndStuntModeNeedsOne()
 	{
-		Run r = Run.Example(ToStuntMenu + "click Play\nwait 1\nswipe 300 400 800 400\nwait 1\nswipe 512 200 512 600\nwait 1\n", "--data", DataWithGameMode(3));
+		Run r = Run.Example(ToStuntMenu + "click Play\nwait 1\nswipe 300 400 800 400\nwait 1\nswipe 512 200 512 600\nwait 1\nshow\nkey t\nshow\n", "--data", DataWithGameMode(3));
 		Assert.Equal(1, (int)r.Static("Game", "stunt_chair"));
+		Assert.InRange(Number(r.Screens[1], "Time") - Number(r.Screens[0], "Time"), 9.9f, 10.0f);	// the test key T adds 10 s
 		Assert.Equal(0, (int)r.Static("Game", "stunt_drift"));
 		Run locked = Run.Example(Run.ToMainMenu + "click Back\nclick Stunt\nwait 0.2\nshow\n", "--data", DataWithGameMode(0));
 		Assert.Contains("label: Stunt Mania Locked", locked.Last);
