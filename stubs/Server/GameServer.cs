@@ -32,8 +32,8 @@ namespace Server
 
 		class PlayerRecord
 		{
-			public string FbId, Name, Gender;
-			public long GameMode, BestScore;
+			public string FbId, Name, Gender, Achievements;
+			public long GameMode, BestScore, Coins;
 			public long? Bonus;
 		}
 
@@ -50,7 +50,8 @@ namespace Server
 					players.Add(new PlayerRecord
 					{
 						FbId = Text(p["fb_id"]), Name = Text(p["name"]) ?? "Player " + Text(p["fb_id"]), Gender = Text(p["gender"]) ?? "unknown",
-						GameMode = Number(p["game_mode"]) ?? 0, BestScore = Number(p["best_score"]) ?? 0, Bonus = Number(p["bonus"])
+						GameMode = Number(p["game_mode"]) ?? 0, BestScore = Number(p["best_score"]) ?? 0, Bonus = Number(p["bonus"]),
+						Achievements = Text(p["achievements"]) ?? string.Empty, Coins = Number(p["coins"]) ?? 0
 					});
 				}
 			}
@@ -211,7 +212,7 @@ namespace Server
 			PlayerRecord player = players.Find(p => p.FbId == fbId);
 			if (player == null)
 			{
-				player = new PlayerRecord { FbId = fbId, Name = "Player " + fbId, Gender = "unknown" };
+				player = new PlayerRecord { FbId = fbId, Name = "Player " + fbId, Gender = "unknown", Achievements = string.Empty };
 				players.Add(player);
 			}
 			return player;
@@ -246,8 +247,8 @@ namespace Server
 					w.WriteString("bonus", Str(bonus.Value));
 				else
 					w.WriteNull("bonus");
-				w.WriteString("achievements", string.Empty);
-				w.WriteString("coins", "0");
+				w.WriteString("achievements", player.Achievements);
+				w.WriteString("coins", Str(player.Coins));
 				w.WriteString("best_score", Str(player.BestScore));
 				w.WriteEndObject();
 				w.WriteEndObject();
@@ -258,7 +259,8 @@ namespace Server
 		byte[] Setter(PlayerRecord player, bool upToDate, string pa)
 		{
 			string problem;
-			long? score = BestScoreIn(pa, out problem);
+			JsonNode best = BestScoreIn(pa, out problem);
+			long? score = best == null ? null : Number(best["score"]);
 			return Json(w =>
 			{
 				WriteVersion(w, upToDate);
@@ -267,7 +269,10 @@ namespace Server
 				else if (score.Value > player.BestScore)
 				{
 					WriteError(w, 0, "Best score of " + player.Name + " raised from " + Str(player.BestScore) + " to " + Str(score.Value));
+					// the best ride's coins and achievements go with its score
 					player.BestScore = score.Value;
+					player.Coins = Number(best["coins"]) ?? 0;
+					player.Achievements = best["achievements"] is JsonArray ids ? string.Join(",", ids.Select(Text)) : string.Empty;
 				}
 				else
 					WriteError(w, 0, "Best score of " + player.Name + " stays " + Str(player.BestScore) + " (sent " + Str(score.Value) + ")");
@@ -275,7 +280,7 @@ namespace Server
 			});
 		}
 
-		static long? BestScoreIn(string pa, out string problem)
+		static JsonNode BestScoreIn(string pa, out string problem)
 		{
 			problem = null;
 			if (string.IsNullOrWhiteSpace(pa))
@@ -293,13 +298,13 @@ namespace Server
 				problem = e.Message;
 				return null;
 			}
-			long? best = null;
+			JsonNode best = null;
 			IEnumerable<JsonNode> entries = node is JsonArray array ? array : new[] { node };
 			foreach (JsonNode entry in entries)
 			{
 				long? score = entry is JsonObject ? Number(entry["score"]) : null;
-				if (score.HasValue && score.Value >= 0)
-					best = Math.Max(best ?? 0, score.Value);
+				if (score.HasValue && score.Value >= 0 && (best == null || score.Value > Number(best["score"])))
+					best = entry;
 			}
 			if (best == null)
 				problem = "expected [{\"score\":<number>,...}], got " + pa;
