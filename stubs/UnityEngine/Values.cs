@@ -15,12 +15,8 @@ namespace UnityEngine
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
 		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
-		public static bool operator ==(Vector2 a, Vector2 b) { return a.x == b.x && a.y == b.y; }
-		public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
-		public override bool Equals(object o) { return o is Vector2 && this == (Vector2)o; }
-		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
 		public override string ToString() { return ToString("F1"); }
 		public string ToString(string format) { return "(" + Values.F(x, format) + ", " + Values.F(y, format) + ")"; }
 	}
@@ -29,7 +25,6 @@ namespace UnityEngine
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) : this(x, y, 0) { }
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
 		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
@@ -115,7 +110,6 @@ namespace UnityEngine
 			Vector3 t = Values.Cross(u, v) * 2f;
 			return v + t * q.w + Values.Cross(u, t);
 		}
-		public override string ToString() { return "(" + Values.F(x, "F1") + ", " + Values.F(y, "F1") + ", " + Values.F(z, "F1") + ", " + Values.F(w, "F1") + ")"; }
 	}
 
 	public struct Matrix4x4
@@ -131,15 +125,6 @@ namespace UnityEngine
 			r.m = new float[] { c0.x, c1.x, c2.x, pos.x, c0.y, c1.y, c2.y, pos.y, c0.z, c1.z, c2.z, pos.z, 0, 0, 0, 1 };
 			return r;
 		}
-
-		public float this[int row, int column] { get { return m == null ? (row == column ? 1 : 0) : m[row * 4 + column]; } }
-
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			return new Vector3(this[0, 0] * p.x + this[0, 1] * p.y + this[0, 2] * p.z + this[0, 3],
-				this[1, 0] * p.x + this[1, 1] * p.y + this[1, 2] * p.z + this[1, 3],
-				this[2, 0] * p.x + this[2, 1] * p.y + this[2, 2] * p.z + this[2, 3]);
-		}
 	}
 
 	public struct Rect
@@ -148,7 +133,6 @@ namespace UnityEngine
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 		public bool Contains(Vector2 p) { return p.x >= x && p.x < x + width && p.y >= y && p.y < y + height; }
 		public bool Contains(Vector3 p) { return Contains(new Vector2(p.x, p.y)); }
-		public override string ToString() { return "(x:" + Values.F(x, "F2") + ", y:" + Values.F(y, "F2") + ", width:" + Values.F(width, "F2") + ", height:" + Values.F(height, "F2") + ")"; }
 	}
 
 	public struct Color
@@ -160,7 +144,6 @@ namespace UnityEngine
 		public static Color black { get { return new Color(0, 0, 0, 1); } }
 		public static Color red { get { return new Color(1, 0, 0, 1); } }
 		public static Color green { get { return new Color(0, 1, 0, 1); } }
-		public override string ToString() { return "RGBA(" + Values.F(r, "F3") + ", " + Values.F(g, "F3") + ", " + Values.F(b, "F3") + ", " + Values.F(a, "F3") + ")"; }
 	}
 
 	public struct Bounds
