@@ -1,8 +1,6 @@
 // Rides, as a player rides them: the bike, the road, the pickups, the stunts, the pause menu and the other rider.
 using System;
-using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -18,12 +16,11 @@ public class RideTests
 	// the default data file with the phone's player at another game mode, or another phone's account
 	public static string DataWithGameMode(int mode, string phone = "100001")
 	{
-		JsonNode data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")));
-		data["players"][0]["game_mode"] = mode;
-		data["phone"] = phone;
-		string path = Path.Combine(Path.GetTempPath(), "ttx-data-" + Guid.NewGuid().ToString("N") + ".json");
-		File.WriteAllText(path, data.ToJsonString());
-		return path;
+		return ServerTests.Data(d =>
+		{
+			d["players"][0]["game_mode"] = mode;
+			d["phone"] = phone;
+		});
 	}
 
 	[Fact]

@@ -6,7 +6,8 @@ using Xunit;
 
 public class ServerTests
 {
-	static string Data(Action<JsonNode> change)
+	// the default data file, changed
+	public static string Data(Action<JsonNode> change)
 	{
 		JsonNode data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")));
 		change(data);
