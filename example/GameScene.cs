@@ -61,8 +61,6 @@ static class GameScene
 		GameObject skinModel = Art.Go("SkinModel", menuCamera.transform, new Vector3(0, 0, 3));
 		MeshRenderer hi = skinModel.AddComponent<MeshRenderer>();
 		hi.sharedMaterial = Art.Mat("Skin1Hi");
-		SkinnedMeshRenderer lo = Art.Go("SkinModelLow", skinModel.transform, new Vector3(0, 0, 3)).AddComponent<SkinnedMeshRenderer>();
-		lo.sharedMaterial = Art.Mat("Skin1Lo");
 
 		NPCController npc = Npc(mc, player, npcLanes);
 
@@ -127,7 +125,7 @@ static class GameScene
 		custom.modelTransform = skinModel.transform;
 		custom.hiMeshRenderer = hi;
 		custom.hiMaterials = Art.Mats("SkinHi", 6);
-		custom.loMeshRenderer = lo;
+		custom.loMeshRenderer = mc.model.GetComponent<SkinnedMeshRenderer>();	// the rider's animated model
 		custom.loMaterials = Art.Mats("SkinLo", 6);
 		custom.frame = Art.Tex("frame", 1024, 768);
 		custom.info = Art.Tex("info", 600, 400);
@@ -210,7 +208,7 @@ static class GameScene
 		RampManager ramps = player.AddComponent<RampManager>();
 		CoinOnRampManager coinsOnRamps = player.AddComponent<CoinOnRampManager>();
 
-		AnimationController anim = Rider("Model", player.transform, "Skin1Hi", mc, true);
+		AnimationController anim = Rider("Model", player.transform, "Skin1Lo", mc, true);
 		mc.animationController = anim;
 		mc.model = anim.transform;
 
@@ -254,7 +252,7 @@ static class GameScene
 	static AnimationController Rider(string name, Transform parent, string skin, MotorcycleController mc, bool isPlayer)
 	{
 		GameObject model = Art.Go(name, parent, Vector3.zero);
-		model.AddComponent<MeshRenderer>().sharedMaterial = Art.Mat(skin);
+		model.AddComponent<SkinnedMeshRenderer>().sharedMaterial = Art.Mat(skin);
 		Art.Anim(model, clips, clipLengths, AnimationController.IDLE, AnimationController.BOOST, AnimationController.HIGHCHAIR, AnimationController.DRIFT_L, AnimationController.DRIFT_R);
 		AnimationController anim = model.AddComponent<AnimationController>();
 		anim.isPlayer = isPlayer;

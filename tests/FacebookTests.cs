@@ -70,16 +70,20 @@ public class FacebookTests
 	[Fact]
 	public void TestDialogAndTheFacebookTestScenes()
 	{
-		Run inspector = Run.Example("wait 2.5\nclick OK\nwait 0.3\nclick Show\nclick Test Dialog\n");
-		Assert.Contains("Facebook: dialog apprequests method=apprequests title=\"Come Join Us!\" message=\"Yo! Try to beat me!\"", inspector.Err);
-
 		Run facebook = Run.Example("click Login\nclick Login\nclick Dialog\nshow\n", "MyFacebook");
 		Assert.Contains("textfield: about to init\\ninit done\\nlogging in...\\nlogin succeeded.\\nposting to wall...\\n", facebook.Last);
 		Assert.Contains("Facebook: Alex Turner posted to the wall: \"test\"", facebook.Err);
 		Assert.Contains("Facebook: dialog oauth", facebook.Err);
 
 		Run tester = Run.Example("click Get Friends\nshow\n", "MyFacebookTester", "--save", facebook.Save);	// the session stays on the phone
-		Assert.Contains("error = \"\"\\n, result = \"System.Collections.Hashtable\" \\ndata: System.Collections.ArrayList", tester.Last);
+		Assert.Contains("error = \"\"\\n, result = \"System.Collections.Hashtable\" \\ndata: ", tester.Last);
+		Assert.Contains("name: Mia Lopez\\n", tester.Last);	// a friend of the data file (the order of a hashtable's keys varies)
+
+		// the FileInspector on that phone lists only the game's own files, each there to read
+		Run inspector = Run.Example("wait 2.5\nclick OK\nwait 0.3\nclick Show\nshow\nclick Test Dialog\n", "--save", facebook.Save);
+		Assert.Contains("Facebook: dialog apprequests method=apprequests title=\"Come Join Us!\" message=\"Yo! Try to beat me!\"", inspector.Err);
+		string[] listed = inspector.Last.Split("button: Hide\n")[1].Split('\n', System.StringSplitOptions.RemoveEmptyEntries);
+		Assert.All(listed, f => Assert.True(System.IO.File.Exists(System.IO.Path.Combine(inspector.Save, f.Substring("button: ".Length))), f));
 
 		Run poster = Run.Example("click LOGIN\nwait 0.2\nshow\nclick LOGOUT\nclick POST\nwait 0.2\n", "ServerPosterTest");
 		Assert.Contains("box: {\"up-to-date\":false,\"version\":\"2.1\"", poster.Screens[0]);

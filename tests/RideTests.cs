@@ -66,10 +66,23 @@ public class RideTests
 	public void StuntRideCountsDriftHighChairWheelieAndJumpAndShowsTheCooldowns()
 	{
 		Run r = Run.Example(ToStuntMenu + "click Play\nwait 1\nswipe 300 400 800 400\nwait 2\nswipe 512 200 512 600\nwait 0.5\nshow\ntilt -0.3\nwait 7\ntilt 0.4\nwait 3\ntilt 0\nwait 2\n"
-			+ string.Concat(Enumerable.Repeat("tilt -0.6\nwait 0.6\ntilt 0.6\nwait 0.6\n", 12)) + "wait 10\n");
+			+ string.Concat(Enumerable.Repeat("tilt -0.6\nwait 0.6\ntilt 0.6\nwait 0.6\n", 12)) + "wait 15\n");
 		Assert.Contains("texture: imgStuntHUD\nlabel: 15s\ntexture: imgCooldownCircle\ntexture: imgStuntHUD\nlabel: 1s", r.Screens[0]);
 		Assert.Contains("label: Coin Hoarder unlocked!", r.Screens[0]);	// an achievement unlocked during the ride
-		Assert.Contains("<Stunts><StuntJump amount=\"1\" /><StuntChair amount=\"1\" /><StuntWheelie amount=\"1\" /><StuntDrift amount=\"1\" /></Stunts>", r.File("UserAchievement.xml"));
+		Assert.Contains("<Stunts><StuntJump amount=\"3\" /><StuntChair amount=\"1\" /><StuntWheelie amount=\"1\" /><StuntDrift amount=\"1\" /></Stunts>", r.File("UserAchievement.xml"));
+	}
+
+	[Fact]
+	public void AJumpDuringAWheelieLeavesTheWheelieToEndTheBoost()
+	{
+		// the wheel on fire in the left lane, then the ramp in the right lane while the wheelie plays
+		Run r = Run.Example(ToStuntMenu + "click Play\nwait 7\ntilt -0.3\nwait 4\ntilt 0.3\nwait 1\ntilt 0\nwait 8\nshow\n");
+		dynamic mc = r.Component("Player", "MotorcycleController");
+		Assert.Equal(1, (int)r.Static("Game", "stunt_wheelie"));
+		Assert.Equal(1, (int)r.Static("Game", "stunt_jump"));
+		Assert.Contains("label: Distance", r.Last);	// still riding
+		Assert.False((bool)mc.IsBoosting());
+		Assert.Equal(13.6f, (float)mc.currentSpeed, 3);
 	}
 
 	[Fact]

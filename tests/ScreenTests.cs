@@ -29,6 +29,7 @@ public class ScreenWorkTests
 		Assert.Contains("label: You don't have enough coins!", r.Screens[2]);
 		Assert.Contains("<Coins amount=\"300\" /><SelectedSkin arrayindex=\"1\" />", r.File("UserAchievement.xml"));
 		Assert.Contains("<Skin uniqueId=\"2\" unlocked=\"True\" />", r.File("UserAchievement.xml"));
+		Assert.Equal("SkinLo2", (string)r.Component("Model", "SkinnedMeshRenderer").sharedMaterial.name);	// the bike that rides
 	}
 
 	[Fact]

@@ -1,6 +1,6 @@
 // Stand-in for the Facebook account signed in on the phone (Prime31's plugin asks the Facebook app for it):
 // the account and its friends come from the data file named by the environment variable TTX_DATA; the session is kept
-// in the app's storage, as Facebook's SDK keeps it on the phone.
+// in a folder of its own in the app's storage, outside the game's files, as Facebook's SDK keeps it on the phone.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,8 +30,8 @@ namespace Prime31
 		static string token = string.Empty, appToken = string.Empty;
 		static int logins, posts;
 
-		// Facebook keeps the session on the phone between runs, as its SDK caches the token in the app's storage
-		static string Cache { get { return Path.Combine(UnityEngine.Application.persistentDataPath, "FacebookSession.txt"); } }
+		// Facebook keeps the session on the phone between runs, as its SDK caches the token, in a folder of its own
+		static string Cache { get { return Path.Combine(UnityEngine.Application.persistentDataPath, "Facebook", "Session.txt"); } }
 
 		// the file is read when first needed; a session cached for its account is open again
 		static void Load()
@@ -114,6 +114,7 @@ namespace Prime31
 				return null;
 			logins++;
 			Open();
+			Directory.CreateDirectory(Path.GetDirectoryName(Cache));
 			File.WriteAllLines(Cache, new string[] { account.Id, logins.ToString() });
 			return session;
 		}
@@ -124,7 +125,8 @@ namespace Prime31
 			Account was = session;
 			session = null;
 			token = appToken = string.Empty;
-			File.Delete(Cache);
+			if (File.Exists(Cache))
+				File.Delete(Cache);
 			return was;
 		}
 

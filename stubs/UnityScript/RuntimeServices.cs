@@ -1,5 +1,6 @@
 // Stand-in for Boo.Lang (UnityScript's runtime, not served by NuGet): the RuntimeServices calls the decompiled MyFacebookTester makes.
 using System;
+using System.Collections;
 using System.Globalization;
 
 namespace Boo.Lang.Runtime
@@ -33,6 +34,12 @@ namespace Boo.Lang.Runtime
 		{
 			if (value == null || type.IsInstanceOfType(value))
 				return value;
+			if (type == typeof(UnityScript.Lang.Array) && value is ICollection items)
+			{
+				UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+				array.AddRange(items);
+				return array;
+			}
 			try
 			{
 				return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);

@@ -127,7 +127,8 @@ public class MotorcycleController : MonoBehaviour
 		{
 			jumpTimer			= 0.0f;
 			cameraController.OnJumpStop();
-			animationController.DoStuntAction( STUNT.NONE );	// back to idle after the jump..
+			if( animationController.Stunt == STUNT.JUMP )
+				animationController.DoStuntAction( STUNT.NONE );	// back to idle after the jump..
 		}
 	}
 

@@ -138,7 +138,7 @@ public class MyFacebookTester : MonoBehaviour
 				UnityRuntimeServices.Update(enumerator, dictionaryEntry);
 				continue;
 			}
-			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(dictionaryEntry.Value, (object)typeof(ArrayList)))
+			if (dictionaryEntry.Value is ArrayList)
 			{
 				builder.AppendFormat("{0}: ", dictionaryEntry.Key);
 				UnityRuntimeServices.Update(enumerator, dictionaryEntry);
