@@ -69,7 +69,7 @@ public class RideTests
 			+ string.Concat(Enumerable.Repeat("tilt -0.6\nwait 0.6\ntilt 0.6\nwait 0.6\n", 12)) + "wait 15\n");
 		Assert.Contains("texture: imgStuntHUD\nlabel: 15s\ntexture: imgCooldownCircle\ntexture: imgStuntHUD\nlabel: 1s", r.Screens[0]);
 		Assert.Contains("label: Coin Hoarder unlocked!", r.Screens[0]);	// an achievement unlocked during the ride
-		Assert.Contains("<Stunts><StuntJump amount=\"3\" /><StuntChair amount=\"1\" /><StuntWheelie amount=\"1\" /><StuntDrift amount=\"1\" /></Stunts>", r.File("UserAchievement.xml"));
+		Assert.Contains("<Stunts><StuntJump amount=\"2\" /><StuntChair amount=\"1\" /><StuntWheelie amount=\"1\" /><StuntDrift amount=\"1\" /></Stunts>", r.File("UserAchievement.xml"));
 	}
 
 	[Fact]
@@ -148,10 +148,14 @@ public class RideTests
 	}
 
 	[Fact]
-	public void TheOtherRiderIsNamedAfterAFriend()
+	public void TheOtherRiderIsNamedAfterAFriendAndComesAgainTwentySecondsAfterTheLast()
 	{
 		Run r = Run.Example(Run.ToMainMenu + "click Play\nwait 10\nshow\n");
 		string[] friends = { "Mia Lopez", "Sam Carter", "Nina Patel", "Leo Brooks", "Ivy Chen", "Omar Haddad", "Zoe Novak", "Ben Ortiz" };
 		Assert.Contains(friends, f => r.Screens.Any(s => s.StartsWith("label: " + f + "\n")));
+		// the rider out at 5 s is left behind at 13.5 s; the oil cans at 15 s and 20 s bring no other
+		Run left = Run.Example(ToStuntMenu + "click Play\nkey t\ntilt -0.6\nwait 5\nkey t\nwait 5\nshow\nkey t\nwait 10\n");
+		Assert.Contains(friends, f => left.Screens[0].StartsWith("label: " + f + "\n"));
+		Assert.Null(left.Find("NPC"));
 	}
 }

@@ -1,5 +1,6 @@
 // The screens of the game scene, reached by commands as a player reaches them.
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 public class ScreenTests
@@ -30,6 +31,16 @@ public class ScreenWorkTests
 		Assert.Contains("<Coins amount=\"300\" /><SelectedSkin arrayindex=\"1\" />", r.File("UserAchievement.xml"));
 		Assert.Contains("<Skin uniqueId=\"2\" unlocked=\"True\" />", r.File("UserAchievement.xml"));
 		Assert.Equal("SkinLo2", (string)r.Component("Model", "SkinnedMeshRenderer").sharedMaterial.name);	// the bike that rides
+	}
+
+	[Fact]
+	public void CustomizeTurnsTheModelAndScrollsTheListUnderTheFinger()
+	{
+		// a touch is counted from the bottom of the screen, the model area and the list from the top
+		Run r = Run.Example(Run.ToMainMenu + "click Custom\nswipe 100 700 400 700\nswipe 600 650 600 750\nwait 0.3\n");
+		object list = r.Component("Game", "ScrollingList");
+		Assert.NotEqual(0f, (float)r.Find("SkinModel").transform.eulerAngles.y);
+		Assert.True((float)list.GetType().GetField("scrollTargetY", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list) > 0);
 	}
 
 	[Fact]

@@ -27,6 +27,8 @@ public class TestSceneTests
 		Run sheet = Run.Example("wait 0.32\n", "MaterialOffsetAnimator");
 		Assert.Contains("Frame 4: (0.00, 0.50)", sheet.Err);
 		Assert.Equal(0.5f, (float)sheet.Component("Explosion", "Renderer").sharedMaterial.mainTextureOffset.x);
+		Assert.Equal("(0.25, 0.50)", sheet.Component("Explosion", "Renderer").sharedMaterial.mainTextureScale.ToString("F2"));	// one frame of the 4 x 2 sheet
+		Assert.Equal("(0.75, 0.50)", Run.Example("frames 1\n", "MaterialOffsetAnimator").Component("Explosion", "Renderer").sharedMaterial.mainTextureOffset.ToString("F2"));
 		Run clouds = Run.Example("frames 25\n", "MaterialAnimator");
 		Assert.Equal(0.5f, (float)clouds.Component("Clouds", "Renderer").sharedMaterial.mainTextureOffset.y, 3);
 	}

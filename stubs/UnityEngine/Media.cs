@@ -42,12 +42,14 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Vector2 mainTextureOffset;
+		public Vector2 mainTextureScale = new Vector2(1, 1);
 
 		public Material() { }
 		public Material(Material source)
 		{
 			name = source.name;
 			mainTextureOffset = source.mainTextureOffset;
+			mainTextureScale = source.mainTextureScale;
 		}
 	}
 

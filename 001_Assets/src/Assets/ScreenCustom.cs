@@ -85,7 +85,7 @@ public class ScreenCustom : MonoBehaviour {
                         {
                                 if (showInfo == false && EngineMod.showing == false)
                                 {
-                                        Vector3 touchPos = Input.touches[0].position;
+                                        Vector3 touchPos = new Vector3(Input.touches[0].position.x, Screen.height-Input.touches[0].position.y, 0);
                                         if (rotationRect.Contains(touchPos))
                                                 deltaXMove = Input.touches[0].deltaPosition.x;
                                 }

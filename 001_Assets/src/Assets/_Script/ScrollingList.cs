@@ -146,7 +146,7 @@ public class ScrollingList : MonoBehaviour
 			{
 				if (Input.touchCount > 0)
 				{
-					Vector3 pos = Input.touches[0].position;
+					Vector3 pos = new Vector3(Input.touches[0].position.x, Screen.height-Input.touches[0].position.y, 0);
 					if (listRectScaled.Contains(pos))
 					{
 						scrollPosition.y += Input.touches[0].deltaPosition.y;
@@ -329,7 +329,7 @@ public class ScrollingList : MonoBehaviour
 			}
 
 
-			rc.y += rc.height + (spaceBetweenImages*myRatio);
+			rc.y += rc.height + spaceBetweenImages;
 		}
 		GUI.color = Color.white;
 

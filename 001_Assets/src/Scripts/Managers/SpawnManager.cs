@@ -92,6 +92,7 @@ public class SpawnManager : MonoBehaviour {
 					if(Random.Range(0, 10) < 7 || Game.Distance > 500.0f) {
 						if(Game.stuntMode) {
 							if(GlobalSettings.stuntsUnlocked.IsEnabled(GlobalSettings.STUNT_JUMPER) && timeAccRamp >= SPAWN_RAMP_INTERVAL) {
+								timeAccRamp = 0.0f;
 								Vector3 offsetRamp = Vector3.forward * 5;
 								rampManager.Spawn(offsetRamp, -1, oilManager.LastSpawnedSpawnPoint);
 								coinOnRampManager.Spawn(offsetRamp, -1, oilManager.LastSpawnedSpawnPoint);
@@ -168,8 +169,8 @@ public class SpawnManager : MonoBehaviour {
 			}
 			
 			// Spawn NPC
-			if(timeAccNPC >= SPAWN_NPC_INTERVAL){
-				npcController.Spawn();
+			if(timeAccNPC >= SPAWN_NPC_INTERVAL && npcController.Spawn()){
+				timeAccNPC = 0.0f;
 			}
 		}
 	}

@@ -33,12 +33,14 @@ public class MaterialOffsetAnimator : MonoBehaviour
 		// 2. Set material's tiling..
 		if( modifySharedMaterial ) mat	= renderer.sharedMaterial;
 		else mat						= renderer.material;
+		mat.mainTextureScale			= tiling;
 
 		// 2.1 and initial offset
 
 		Vector2 offset	= mat.mainTextureOffset;
 		offset.x		= 1.0f - tiling.x;
 		offset.y		= 1.0f - tiling.y;
+		mat.mainTextureOffset	= offset;
 
 		// 3. Buffer frame's offset to the memory to save some
 		// cpu time..
