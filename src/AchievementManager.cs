@@ -644,7 +644,7 @@ public class AchievementManager : MonoBehaviour
                 {
                     if (!ServerData.bDoNotOverwriteServerVersion)
                     {
-                        ServerData.version1 = n6.Attributes.GetNamedItem(ATTR_VERSION).Value;
+                        ServerData.version = n6.Attributes.GetNamedItem(ATTR_VERSION).Value;
                     }
 
                     Debug.Log("***** Reading version from XML, version is " + n6.Attributes.GetNamedItem(ATTR_VERSION).Value);
@@ -994,7 +994,7 @@ public class AchievementManager : MonoBehaviour
         XmlElement serverElmt = doc.CreateElement(TAG_SERVER);
 
         XmlAttribute versionAtt = doc.CreateAttribute(ATTR_VERSION);
-        versionAtt.Value = ServerData.version1;
+        versionAtt.Value = ServerData.version;
         Debug.Log("***** Saving version " + versionAtt.Value);
 
         serverElmt.Attributes.Append(versionAtt);

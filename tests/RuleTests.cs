@@ -38,7 +38,7 @@ public class RuleTests
 		Game.bonusToAdd = 0;
 		Assert.True(new ServerData().Parse(json));
 		Assert.False(ServerData.bUpToDate);
-		Assert.Equal("3.0", ServerData.version1);
+		Assert.Equal("3.0", ServerData.version);
 		Assert.Equal("id:7 title:Far description:Ride far lifetime:1 group_code:D trigger_code:distance value:900 real_id:70", ServerData.allAchievements.Single().ToString());
 		Assert.Equal(new[] { "Red 150", "Blue 250" }, ServerData.allSkins.Select(s => s.name + " " + s.price));
 		Assert.Equal("Go!", ServerData.allMessages.Single().message);

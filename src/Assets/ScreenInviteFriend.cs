@@ -181,16 +181,16 @@ public class ScreenInviteFriend : MonoBehaviour
                                                                                         float yCoord = 1.0f;
                                                                                         if (ffiHandler.images[i].width > ffiHandler.images[i].height)
                                                                                         {
-                                                                                                yCoord = (float)ffiHandler.images[i].height / (float)ffiHandler.images[i].width;
-                                                                                                xOffset = (1.0f - yCoord) * 0.5f;
+                                                                                                xCoord = (float)ffiHandler.images[i].height / (float)ffiHandler.images[i].width;
+                                                                                                xOffset = (1.0f - xCoord) * 0.5f;
                                                                                         }
                                                                                         else
                                                                                         {
-                                                                                                xCoord = (float)ffiHandler.images[i].width / (float)ffiHandler.images[i].height;
-                                                                                                yOffset = (1.0f - xCoord) * 0.5f;
+                                                                                                yCoord = (float)ffiHandler.images[i].width / (float)ffiHandler.images[i].height;
+                                                                                                yOffset = (1.0f - yCoord) * 0.5f;
                                                                                         }
 
-                                                                                        GUI.DrawTextureWithTexCoords(fbImageRect, ffiHandler.images[i], new Rect(xOffset, yOffset, yCoord, xCoord));
+                                                                                        GUI.DrawTextureWithTexCoords(fbImageRect, ffiHandler.images[i], new Rect(xOffset, yOffset, xCoord, yCoord));
                                                                                 }
                                                                         }
                                                                 } // images done

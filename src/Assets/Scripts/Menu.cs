@@ -681,7 +681,7 @@ public class Menu : MonoBehaviour {
 			GUI.Box(new Rect(r.x,r.y,r.width,r.height*3),string.Empty);
 			GUI.Label(r,"AppVersion version:" + AppVersion.version + " newversion:" + AppVersion.bNewVersion + " game_mode:" + GlobalSettings.GameMode );
 			r.y += r.height;
-			GUI.Label(r,"Calling url:" + ServerManager.rawURL + ServerData.version1);
+			GUI.Label(r,"Calling url:" + ServerManager.rawURL + ServerData.version);
 			r.y += r.height;
 			GUI.Label(r,"Stunt unlocked " +
 						"JUMP:" + GlobalSettings.stuntsUnlocked.IsEnabled ( GlobalSettings.STUNT_JUMPER ) + " " +
@@ -697,7 +697,7 @@ public class Menu : MonoBehaviour {
 		GUI.matrix = Matrix4x4.TRS(new Vector3(Screen.width,Screen.height,0), Quaternion.identity, new Vector3(ScreenUtils.myRatio,ScreenUtils.myRatio,1f));
 		GUI.skin = mainMenuSkin;
 		GUILayout.BeginArea(new Rect(0-150,-60,150,60));
-		GUILayout.Box("TTx Revolution\nv" + ServerData.version1,"TTxRevolutionVersion");
+		GUILayout.Box("TTx Revolution\nv" + ServerData.version,"TTxRevolutionVersion");
 		GUILayout.EndArea();
 	}
 	

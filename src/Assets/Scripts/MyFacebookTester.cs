@@ -43,8 +43,7 @@ public class MyFacebookTester : MonoBehaviour
 
 	public virtual void OnGUI()
 	{
-		Matrix4x4 matrix4x = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(2f, 2f, 1f));
-		GUI.matrix = matrix4x;
+		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(2f, 2f, 1f));
 		if (GUI.Button(new Rect(0f, 20f, 100f, 50f), "Login"))
 		{
 			FacebookLogin();
@@ -63,9 +62,9 @@ public class MyFacebookTester : MonoBehaviour
 			hashtable["client_secret"] = "YOUR_APP_SECRET";
 			hashtable["redirect_uri"] = "https://developers.facebook.com/apps/YOUR_APP_ID/";
 		}
-		Rect position = new Rect(20f, 100f, (float)((Screen.width >> 1) - 40), (float)((Screen.height >> 1) - 100));
+		Rect position = new Rect(20f, 100f, (Screen.width >> 1) - 40, (Screen.height >> 1) - 100);
 		Rect viewRect = position;
-		viewRect.height = (float)(Screen.height * 4);
+		viewRect.height = Screen.height * 4;
 		scrollPosition = GUI.BeginScrollView(position, scrollPosition, viewRect);
 		GUI.TextField(viewRect, debugString);
 		GUI.EndScrollView();
@@ -78,24 +77,22 @@ public class MyFacebookTester : MonoBehaviour
 	public virtual void PostToWall()
 	{
 		// Let's try a simple message
-		Facebook.instance.postMessage(Boo.Lang.Runtime.RuntimeServices.op_Addition("Jing ror ", (object)UnityEngine.Random.Range(0, 500)), new Action<string, object>(this.completionHandler));
+		Facebook.instance.postMessage(Boo.Lang.Runtime.RuntimeServices.op_Addition("Jing ror ", UnityEngine.Random.Range(0, 500)), new Action<string, object>(this.completionHandler));
 
 		// Now a link message
-		Facebook.instance.postMessageWithLink(Boo.Lang.Runtime.RuntimeServices.op_Addition("Jing ror with link 1123", (object)UnityEngine.Random.Range(0, 500)), "www.facebook.com", "facebook link", new Action<string, object>(this.completionHandler));
+		Facebook.instance.postMessageWithLink(Boo.Lang.Runtime.RuntimeServices.op_Addition("Jing ror with link 1123", UnityEngine.Random.Range(0, 500)), "www.facebook.com", "facebook link", new Action<string, object>(this.completionHandler));
 	}
 
 	public virtual void completionHandler(string error, object result)
 	{
 		debugString = Boo.Lang.Runtime.RuntimeServices.op_Addition(debugString, Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("\tcompletionHandler\nerror = \"", error), "\"\n, result = \""), result), "\" \n"));
-		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator((object)result.GetType(), (object)typeof(UnityScript.Lang.Array)))
+		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(result.GetType(), typeof(UnityScript.Lang.Array)))
 		{
-			MyFacebookTester item = this;
-			item.debugString = Boo.Lang.Runtime.RuntimeServices.op_Addition(item.debugString, this.logArraylist((UnityScript.Lang.Array)Boo.Lang.Runtime.RuntimeServices.Coerce(result, typeof(UnityScript.Lang.Array))));
+			debugString = Boo.Lang.Runtime.RuntimeServices.op_Addition(debugString, this.logArraylist((UnityScript.Lang.Array)Boo.Lang.Runtime.RuntimeServices.Coerce(result, typeof(UnityScript.Lang.Array))));
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator((object)result.GetType(), (object)typeof(Hashtable)))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(result.GetType(), typeof(Hashtable)))
 		{
-			MyFacebookTester item2 = this;
-			item2.debugString = Boo.Lang.Runtime.RuntimeServices.op_Addition(item2.debugString, this.logHashtable((Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(result, typeof(Hashtable))));
+			debugString = Boo.Lang.Runtime.RuntimeServices.op_Addition(debugString, this.logHashtable((Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(result, typeof(Hashtable))));
 		}
 		else
 		{
@@ -162,7 +159,7 @@ public class MyFacebookTester : MonoBehaviour
 				this.addHashtableToString(builder, (Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(Hashtable)));
 				UnityRuntimeServices.Update(enumerator, current);
 			}
-			else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(current, (object)typeof(ArrayList)))
+			else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(current, typeof(ArrayList)))
 			{
 				this.addArraylistToString(builder, (UnityScript.Lang.Array)Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(UnityScript.Lang.Array)));
 				UnityRuntimeServices.Update(enumerator, current);

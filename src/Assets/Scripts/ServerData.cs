@@ -17,7 +17,7 @@ public class ServerData
 
 
 
-  public static string version1 = "1.9";
+  public static string version = "1.9";
 
 
 
@@ -62,7 +62,7 @@ public class ServerData
     Debug.Log("bParseVersion = "+bParseVersion);
     if(bParseVersion)
     {
-      version1 = (string)json[VERSION].ToString();
+      version = (string)json[VERSION].ToString();
       bDoNotOverwriteServerVersion = true;
       Debug.Log("***** Received version from json " + ((string)json[VERSION].ToString()));
     }

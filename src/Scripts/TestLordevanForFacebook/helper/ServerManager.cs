@@ -72,7 +72,7 @@ public class ServerManager : MonoBehaviour
         Debug.Log ("Facebook.instance.accessToken_tumaa: " + (string.IsNullOrEmpty (FacebookAndroid.getAccessToken ()) ? "<empty>" : "<hidden>"));
         Debug.Log ("deviceUniqueIdentifier: " + SystemInfo.deviceUniqueIdentifier);
 
-        string url = rawURL + ServerData.version1;
+        string url = rawURL + ServerData.version;
         WWW www = new WWW (url, form);
         yield return www;
         
@@ -140,7 +140,7 @@ public class ServerManager : MonoBehaviour
         Debug.Log ("Game.bestScore.score = " + Game.bestScore.score);
         Debug.Log ("FacebookTaskWrapper.FacebookAccessToken = " + (string.IsNullOrEmpty (FacebookTaskWrapper.FacebookAccessToken) ? "<empty>" : "<hidden>"));
 
-        string url = rawURL + ServerData.version1;
+        string url = rawURL + ServerData.version;
         WWW www = new WWW (url, form);
         yield return www;
         

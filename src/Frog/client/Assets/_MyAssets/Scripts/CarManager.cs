@@ -177,13 +177,13 @@ public class CarManager : MonoBehaviour {
 	
 	int GetCarInstanceID () {
 		int i = Random.Range (0,instances.Length);
-		int iterationCounter2 = 0;
+		int iterationCounter = 0;
 		while (instances [i].gameObject.active) {
 			i = (i + 1) % instances.Length;
-			if (++iterationCounter2 == instances.Length)
+			if (++iterationCounter == instances.Length)
 				break;
 		}
-		if (iterationCounter2 == instances.Length)
+		if (iterationCounter == instances.Length)
 			return -1;
 		else
 			return i;
