@@ -292,7 +292,7 @@ public class Game : MonoBehaviour
 			if( bestScore.score < Game.scores )
 			{
 				bestScore.score				= Game.scores;
-				bestScore.distance			= (int)Mathf.FloorToInt( Game.distance );
+				bestScore.distance			= Mathf.FloorToInt( Game.distance );
 				bestScore.achievement		= string.Empty;
 
 				if( am.justAchievedList != null && am.justAchievedList.Count > 0 )
@@ -355,7 +355,7 @@ public class Game : MonoBehaviour
 		
 		int numChildren					= transform.GetChildCount();
 		for( int i = 0; i < numChildren; i++ )
-			( ( Component )transform.GetChild( i ) ).gameObject.SetActiveRecursively( bShow );
+			transform.GetChild( i ).gameObject.SetActiveRecursively( bShow );
 	}
 	#endregion
 

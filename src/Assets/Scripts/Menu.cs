@@ -329,7 +329,7 @@ public class Menu : MonoBehaviour {
 		int buttonHeight = 90;
 		int gap = 5;
 		Rect r;
-		float ratio = ((float)Screen.height)/768f;
+		float ratio = Screen.height/768f;
 		
 		GUI.depth = 1;
 		

@@ -90,7 +90,7 @@ public class NPCController : MonoBehaviour
 
       myTransform.position += Vector3.forward * (speed - mc.currentSpeed) * Time.deltaTime;
 
-      screenPos = (Vector2)Camera.main.WorldToScreenPoint(nameBoxTransform.position);
+      screenPos = Camera.main.WorldToScreenPoint(nameBoxTransform.position);
       screenPos.y = Screen.height - screenPos.y;
 
       switch(state)

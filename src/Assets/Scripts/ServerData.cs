@@ -53,18 +53,18 @@ public class ServerData
     }
 
 
-    bUpToDate  = ((string)json[UP_TO_DATE].ToString()).ToLower() == "true"; 
+    bUpToDate  = json[UP_TO_DATE].ToString().ToLower() == "true"; 
 
     Debug.Log("---- About to parse version ----");
     bool bParseVersion = true;
-    try{string tmp_s = (string)json[VERSION].ToString();}
+    try{string tmp_s = json[VERSION].ToString();}
     catch(Exception ex){bParseVersion = false;}
     Debug.Log("bParseVersion = "+bParseVersion);
     if(bParseVersion)
     {
-      version = (string)json[VERSION].ToString();
+      version = json[VERSION].ToString();
       bDoNotOverwriteServerVersion = true;
-      Debug.Log("***** Received version from json " + ((string)json[VERSION].ToString()));
+      Debug.Log("***** Received version from json " + json[VERSION].ToString());
     }
     
 
@@ -208,7 +208,7 @@ public class ServerData
     string bonus_string = string.Empty;
     try
     {
-      bonus_string = (string)json[RESULT][PLAYER][BONUS].ToString();
+      bonus_string = json[RESULT][PLAYER][BONUS].ToString();
       Debug.Log("bonus_string = "+bonus_string);
       if(bonus_string == string.Empty)
       {

@@ -198,7 +198,7 @@ public class ServerManager : MonoBehaviour
         string payload_type = string.Empty;
         
         while (reader.Read ()) {
-            if (reader.Token.ToString () == "PropertyName" && (object)reader.Value != null) {
+            if (reader.Token.ToString () == "PropertyName" && reader.Value != null) {
                 payload_type = reader.Value.ToString ();
             } else {
                 if (payload_type != null) {
