@@ -223,7 +223,7 @@ public class ScreenInviteFriend : MonoBehaviour
                                         // previous page?
                                         if (index > 0 && GUI.Button(buttonRect, "<<"))
                                         {
-                                                index -= 5;
+                                                index -= MAX_DISPLAY_RECORDS;
                                                 GetFriendImages();
                                         }
 
@@ -235,7 +235,7 @@ public class ScreenInviteFriend : MonoBehaviour
                                                         buttonRect.x = rect.x + rect.width - buttonBG.width - RECORD_GAP;
                                                         if (GUI.Button(buttonRect, ">>"))
                                                         {
-                                                                index += 5;
+                                                                index += MAX_DISPLAY_RECORDS;
                                                                 GetFriendImages();
                                                         }
                                                 }

@@ -38,12 +38,12 @@ public class StuntHUD
 	
 	private void DrawIcon(int index, ref SStuntProp stuntProp)
 	{
-		if (stuntProp.stunt == STUNT.HIGHCHAIR && !GlobalSettings.stuntsUnlocked.IsEnabled(4))
+		if (stuntProp.stunt == STUNT.HIGHCHAIR && !GlobalSettings.stuntsUnlocked.IsEnabled(GlobalSettings.STUNT_HIGHCHAIR))
 		{
 			stuntProp.iconColor.a = COOLDOWN_ALPHA;
 			stuntProp.targetAlpha = COOLDOWN_ALPHA;
 		}
-		else if ((stuntProp.stunt == STUNT.DRIFT_L || stuntProp.stunt == STUNT.DRIFT_R) && !GlobalSettings.stuntsUnlocked.IsEnabled(8))
+		else if ((stuntProp.stunt == STUNT.DRIFT_L || stuntProp.stunt == STUNT.DRIFT_R) && !GlobalSettings.stuntsUnlocked.IsEnabled(GlobalSettings.STUNT_DRIFT))
 		{
 			stuntProp.iconColor.a = COOLDOWN_ALPHA;
 			stuntProp.targetAlpha = COOLDOWN_ALPHA;

@@ -132,7 +132,7 @@ public class Achievement : MonoBehaviour {
 		GUI.EndScrollView();
 
 		GUI.skin = buttonSkin;
-		Rect buttonRect = new Rect(-buttonSkin.button.normal.background.width*0.5f, 384-buttonSkin.button.normal.background.height, buttonSkin.button.normal.background.width, buttonSkin.button.normal.background.height);
+		Rect buttonRect = new Rect(-buttonSkin.button.normal.background.width*0.5f, ScreenUtils.iPadHalfHeight-buttonSkin.button.normal.background.height, buttonSkin.button.normal.background.width, buttonSkin.button.normal.background.height);
 		if(GUI.Button(buttonRect, "Back")) {
 			SFX.PlayOneShot(SFX.SFXType.Click);
 			menu.ShowMainMenu();

@@ -45,7 +45,7 @@ public class AnimationController : MonoBehaviour {
 	private const float DRIFT_COLLIDER_SIZE = 1.0f;
 	private const float CFT = 0.30f;
 	private const float EPSILON = 0.001f;
-	private const int STUNT_COUNT = 6;
+	private const int STUNT_COUNT = (int) STUNT.STUNT_COUNT;
 	public static AnimationController me;
 	private float targetColliderSize = INITIAL_COLLIDER_SIZE;
 	private float timeAccColliderSize = 0.0f;
@@ -103,19 +103,19 @@ public class AnimationController : MonoBehaviour {
 			STUNT stunt = (STUNT) i;
 			switch (stunt) {
 			case STUNT.BOOST:
-				stuntProps[1] = new SStuntProp (0.0f, STUNT.BOOST);
+				stuntProps[i] = new SStuntProp (0.0f, STUNT.BOOST);
 				break;
 			case STUNT.HIGHCHAIR:
-				stuntProps[2] = new SStuntProp(15.0f, STUNT.HIGHCHAIR);
+				stuntProps[i] = new SStuntProp(15.0f, STUNT.HIGHCHAIR);
 				break;
 			case STUNT.JUMP:
-				stuntProps[3] = new SStuntProp(0.0f, STUNT.JUMP);
+				stuntProps[i] = new SStuntProp(0.0f, STUNT.JUMP);
 				break;
 			case STUNT.DRIFT_L:
-				stuntProps[4] = new SStuntProp(3.0f, STUNT.DRIFT_L);
+				stuntProps[i] = new SStuntProp(3.0f, STUNT.DRIFT_L);
 				break;
 			case STUNT.DRIFT_R:
-				stuntProps[5] = new SStuntProp(3.0f, STUNT.DRIFT_R);
+				stuntProps[i] = new SStuntProp(3.0f, STUNT.DRIFT_R);
 				break;
 			default:
 				stuntProps[i] = new SStuntProp(0.0f, (STUNT) i);
@@ -258,10 +258,10 @@ public class AnimationController : MonoBehaviour {
 				if (duration < 1.0f) {
 					// If the right amounct of time has passed..
 					if ((Mathf.Abs (distance.y) / Screen.height) > 0.2f) {
-						if (GlobalSettings.stuntsUnlocked.IsEnabled(4) && distance.y > 0.0f) {
+						if (GlobalSettings.stuntsUnlocked.IsEnabled(GlobalSettings.STUNT_HIGHCHAIR) && distance.y > 0.0f) {
 							DoStuntAction (STUNT.HIGHCHAIR);
 						}
-					} else if ((Mathf.Abs (distance.x) / Screen.width) > 0.2f && GlobalSettings.stuntsUnlocked.IsEnabled(8)) {
+					} else if ((Mathf.Abs (distance.x) / Screen.width) > 0.2f && GlobalSettings.stuntsUnlocked.IsEnabled(GlobalSettings.STUNT_DRIFT)) {
 						// If the right distance has been moved..
 						if (distance.x < 0.0f) {
 							DoStuntAction (STUNT.DRIFT_L);
