@@ -6,7 +6,7 @@ public class AppVersion : MonoBehaviour
 	private const string FMT			= "F1";	// to precision 1
 	private const string FILE_NAME	= "AppVersion.txt";
 	
-	public static	string		version		= (2).ToString( "F1" );
+	public static	string		version		= (2).ToString( FMT );
 	public static	bool		bNewVersion	= false;
 	
 	private void Awake()
