@@ -214,6 +214,7 @@ public class AchievementManager : MonoBehaviour
                         GetBooleanAttribute(n3, ATTR_LIFETIME, ref achievements[i3].lifetime);
 
                         achievements[i3].group_code = string.Empty;
+                        GetStringAttribute(n3, ATTR_GROUP_CODE, ref achievements[i3].group_code);
                         achievements[i3].distance = Int32.Parse(n3.Attributes.GetNamedItem(ATTR_DISTANCE).Value);
                         achievements[i3].coins = Int32.Parse(n3.Attributes.GetNamedItem(ATTR_COINS).Value);
                         achievements[i3].no_hit_in_seconds = Int32.Parse(n3.Attributes.GetNamedItem(ATTR_NO_HIT_IN_SECONDS).Value);
@@ -1060,6 +1061,8 @@ public class AchievementManager : MonoBehaviour
             {
                 continue;
             }
+
+            condition = false;
 
             if (achievements[i].distance > 0)
             {

@@ -1,10 +1,27 @@
 // Sign-in, friends, invites and sharing, through the Prime31 stand-in and the game's FacebookTaskWrapper.
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using Xunit;
 
 public class FacebookTests
 {
 	const string AfterTimeOver = "click Play\nwait 30\nclick OK\nwait 0.3\n";
+
+	// a server on this machine that answers every request with an empty body
+	static string EmptyServer()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+		probe.Stop();
+		HttpListener listener = new HttpListener();
+		listener.Prefixes.Add(url);
+		listener.Start();
+		new Thread(() => { while (true) listener.GetContext().Response.Close(); }) { IsBackground = true }.Start();
+		return url;
+	}
 
 	[Fact]
 	public void StartUpSendsTheSignedInAccountsIdToTheServerAndGoesOnWithoutAnAccount()
@@ -92,5 +109,7 @@ public class FacebookTests
 		Assert.Contains("json[\"result\"][\"Player\"][\"bonus\"] is 500", poster.Err);
 		Assert.Contains("json[\"result\"][\"Player\"][\"bonus\"] is null", poster.Err);	// paid once
 		Assert.Contains("Facebook: Alex Turner (100001) signed out", poster.Err);
+		Run empty = Run.Example("click POST\nwait 0.2\n", "ServerPosterTest", "--redirect", EmptyServer());
+		Assert.Contains("server has return error\n", empty.Err);
 	}
 }

@@ -51,6 +51,11 @@ public class RideTests
 		Assert.Contains("<Coins amount=\"" + (500 + coins) + "\" />", saved);
 		Assert.Contains("<Distance amount=\"" + distance + "\" />", saved);
 		Assert.Contains("<BestScore score=\"" + score + "\" distance=\"" + distance + "\"", saved);
+
+		// an achievement of a trigger the game doesn't know is not won by the one before it
+		string unknown = ServerTests.Data(d => d["catalogue"]["Achievement"][2]["trigger_code"] = "oils");
+		Run other = Run.Example(Run.ToMainMenu + "click Play\ntilt 0.5\nwait 30\n", "--data", unknown);
+		Assert.Contains("<Achievement uniqueId=\"2\" unlocked=\"True\" /><Achievement uniqueId=\"3\" unlocked=\"False\" />", other.File("UserAchievement.xml"));
 	}
 
 	[Fact]
@@ -75,11 +80,12 @@ public class RideTests
 	[Fact]
 	public void AJumpDuringAWheelieLeavesTheWheelieToEndTheBoost()
 	{
-		// the wheel on fire in the left lane, then the ramp in the right lane while the wheelie plays
-		Run r = Run.Example(ToStuntMenu + "click Play\nwait 7\ntilt -0.3\nwait 4\ntilt 0.3\nwait 1\ntilt 0\nwait 8\nshow\n");
+		// the wheel on fire in the left lane, then the ramp in the right lane while the wheelie plays; a swipe up then is no high chair
+		Run r = Run.Example(ToStuntMenu + "click Play\nwait 7\ntilt -0.3\nwait 4\ntilt 0.3\nwait 1\nswipe 512 200 512 600\ntilt 0\nwait 8\nshow\n");
 		dynamic mc = r.Component("Player", "MotorcycleController");
 		Assert.Equal(1, (int)r.Static("Game", "stunt_wheelie"));
 		Assert.Equal(1, (int)r.Static("Game", "stunt_jump"));
+		Assert.Equal(0, (int)r.Static("Game", "stunt_chair"));
 		Assert.Contains("label: Distance", r.Last);	// still riding
 		Assert.False((bool)mc.IsBoosting());
 		Assert.Equal(13.6f, (float)mc.currentSpeed, 3);
@@ -127,6 +133,7 @@ public class RideTests
 		Run r = Run.Example(Run.ToMainMenu + "click Play\nwait 2\nclick imgPause\nwait 3\nshow\nclick Continue\nwait 1\nshow\n"
 			+ "click imgPause\nclick Restart\nwait 1\nshow\nclick imgPause\nclick Exit\nshow\nclick OK\nwait 0.3\nshow\n");
 		Assert.Contains("button: Continue\nbutton: Restart\nbutton: Settings\nbutton: Help\nbutton: Exit", r.Screens[0]);
+		Assert.Equal(4, Run.Count(r.Err.Split("plays MotorStart")[1].Split("SFX stops")[0], "plays Click"));	// one a press: pause, Continue, pause, Restart
 		Assert.Equal(16.9f, Number(r.Screens[1], "Time"));	// 20 s less 2 s before and 1 s after the pause
 		Assert.Equal(19.0f, Number(r.Screens[2], "Time"));
 		Assert.Contains("label: Are you sure you want to exit?", r.Screens[3]);

@@ -58,12 +58,12 @@ public class RuleTests
 	{
 		string row = "{{\"Player\":{{\"id\":{0},\"score_max\":\"{1}\",\"fb_square\":\"p{0}\"}},\"Facebook\":{{\"name\":\"N {0}\",\"gender\":\"male\",\"id\":\"{0}\"}}}}";
 		string json = "{\"result\":\"success\",\"Top10\":{\"Player\":{\"Player\":{\"id\":3,\"score_max\":\"40\",\"fb_square\":null,\"rank\":\"7\"},"
-			+ "\"Facebook\":{\"name\":\"Me Myself\",\"gender\":\"female\",\"id\":\"3\"}},\"Leaderboard\":["
+			+ "\"Facebook\":{\"name\":\"Ana Dinullo\",\"gender\":\"female\",\"id\":\"3\"}},\"Leaderboard\":["
 			+ string.Format(row, 1, 90) + "," + string.Format(row, 2, 60) + "]}}";
 		LeaderboardData data = new LeaderboardData();
 		data.Parse(json);
 		Assert.Equal("{\"id\":\"3\" \"score_max\":\"40\" \"fb_square\":\"null\" \"rank\":\"7\"}", data.playerData.Player.ToString());
-		Assert.Equal("Me Myself", data.playerData.Faceboo1.name);
+		Assert.Equal("Ana Dinullo", data.playerData.Faceboo1.name);	// only the JSON null is quoted
 		Assert.Equal(new[] { "N 1 90 1", "N 2 60 2" }, data.leaderboardRecords.Select(r => r.Faceboo1.name + " " + r.Player.score_max + " " + r.Faceboo1.id));
 	}
 }

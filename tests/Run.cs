@@ -29,7 +29,8 @@ public sealed class Run
 		}
 	}
 
-	// runs the commands; args as the example takes them (a fresh save folder unless --save names one)
+	// runs the commands; args as the example takes them (a fresh save folder unless --save names one); --redirect [URL]
+	// points the game at URL instead of the server stand-in (by default at a closed port)
 	public static Run Example(string commands, params string[] args)
 	{
 		Run r = new Run();
@@ -37,11 +38,13 @@ public sealed class Run
 		int i = a.IndexOf("--save");
 		r.Save = i >= 0 ? a[i + 1] : Path.Combine(Path.GetTempPath(), "ttx-" + Guid.NewGuid().ToString("N"));
 		if (i < 0) a.AddRange(new[] { "--save", r.Save });
-		if (!a.Contains("--redirect")) Environment.SetEnvironmentVariable("WWW_REDIRECT", null);
+		int d = a.IndexOf("--redirect");
+		if (d < 0) Environment.SetEnvironmentVariable("WWW_REDIRECT", null);
 		else
 		{
-			Environment.SetEnvironmentVariable("WWW_REDIRECT", "http://127.0.0.1:9");
-			a.Remove("--redirect");
+			bool url = d + 1 < a.Count && a[d + 1].StartsWith("http");
+			Environment.SetEnvironmentVariable("WWW_REDIRECT", url ? a[d + 1] : "http://127.0.0.1:9");
+			a.RemoveRange(d, url ? 2 : 1);
 		}
 
 		Context context = new Context();

@@ -85,11 +85,13 @@ public class ScreenWorkTests
 	[Fact]
 	public void FileInspectorListsTheSaveFolderShowsFilesGameVariablesAndMakesRich()
 	{
-		Run r = Run.Example("wait 2.5\nclick OK\nwait 0.3\nclick Show\nclick Refresh\nshow\nclick UserAchievement.xml\nshow\nclick Back\nclick Game Var\nshow\nclick Back\nclick Be Rich\nclick Game Var\nshow\n");
+		Run r = Run.Example("wait 2.5\nclick OK\nwait 0.3\nclick Show\nclick Refresh\nshow\nclick UserAchievement.xml\nshow\nclick Back\nclick Game Var\nshow\nclick Back\nclick Be Rich\nclick Game Var\nshow\nclick Back\nclick Hide\nshow\n");
 		foreach (string file in new[] { "AchievementTemplate.xml", "AppVersion.txt", "UserAchievement.xml" })
 			Assert.Contains("button: " + file + "\n", r.Screens[0]);
 		Assert.Contains("<Lifetime>\\n<Coins amount=\"500\" />", r.Screens[1]);
 		Assert.Contains("lifetime coin: 500\\n", r.Screens[2]);
 		Assert.Contains("lifetime coin: 1000500\\n", r.Screens[3]);
+		Assert.EndsWith("button: Show\n", r.Last);
+		Assert.DoesNotContain("box:", r.Last);	// hidden, it covers nothing
 	}
 }

@@ -1,6 +1,7 @@
 // The game server's part: start-up sync, best scores, the leaderboard, and what the game does when it fails.
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -25,10 +26,11 @@ public class ServerTests
 		Assert.Contains("label: 600", first.Last);	// Gold Rush at the server's price
 		Assert.Contains("<Achievement uniqueId=\"12\" name=\"Stunt Legend\"", first.File("AchievementTemplate.xml"));
 		Assert.Contains("<Server version=\"2.1\" gameMode=\"4\" />", first.File("UserAchievement.xml"));
-		Run second = Run.Example("wait 2.5\ntap 500 400\nclick Classic\nclick Custom\nshow\n", "--save", first.Save);
+		Run second = Run.Example("wait 2.5\ntap 500 400\nclick Classic\nclick Custom\nshow\nclick Main Menu\nclick Play\ntilt 0.5\nwait 25\n", "--save", first.Save);
 		Assert.Contains("{\"up-to-date\":true,\"version\":\"2.1\",\"result\"", second.Err);
 		Assert.Contains("label: Balance: 500 coins", second.Last);
 		Assert.Contains("Init from " + Path.Combine(first.Save, "AchievementTemplate.xml"), second.Err);
+		Assert.Contains("achievements=\"2,5,6\"", second.File("UserAchievement.xml"));	// the saved groups: Long Haul over First Hundred, with two others
 	}
 
 	[Fact]
@@ -63,6 +65,8 @@ public class ServerTests
 		Assert.Contains("texture: recordBG\ntexture: /100002/picture\nlabel: 1\nlabel: Mia\\nLopez\nlabel: 1250", before.Last);
 		Assert.Contains("texture: recordBG\ntexture: /100006/picture\nlabel: 5\nlabel: Ivy\\nChen\nlabel: 410", before.Last);
 		Assert.Contains("texture: myselfBG\ntexture: /100001/picture\nlabel: 7\nlabel: Myself\nlabel: 300", before.Last);
+		string pictures = string.Concat(before.Err.Split('\n').Where(l => l.Contains("Facebook Texture")).Select(l => l.Contains("Retrieving") ? "R" : "D"));
+		Assert.Equal(string.Concat(Enumerable.Repeat("RD", 6)), pictures);	// one picture at a time
 
 		Run after = Run.Example(Run.ToMainMenu + "click Play\nwait 30\nshow\nclick OK\nwait 0.3\nclick Back Menu\nclick Leaderboard\nwait 0.3\nshow\n");
 		string score = System.Text.RegularExpressions.Regex.Match(after.Screens[0], "Your best score is ([0-9]+)\\.").Groups[1].Value;

@@ -30,6 +30,9 @@ public class AdsBillboardHandler: MonoBehaviour {
 	}
 
 	public void Show() {
+		if (Time.timeSinceLevelLoad < lastShown) {	// shown in a level before this one
+			lastShown = 0;
+		}
 		if (Time.timeSinceLevelLoad - lastShown >= SHOW_ADS_INTERVAL) {
 			lastShown = Time.timeSinceLevelLoad;
 

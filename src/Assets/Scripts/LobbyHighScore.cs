@@ -102,7 +102,7 @@ public class LeaderboardData {
 		// If id is null, we need to replace it with "null"
 		// because it also contains digits in the Faeboo id
 		// "id":null        ==>         "id":"null"
-		s = s.Replace("null", "\"null\"");
+		s = System.Text.RegularExpressions.Regex.Replace(s, "\"(?:[^\"\\\\]|\\\\.)*\"|\\bnull\\b", m => m.Value == "null" ? "\"null\"" : m.Value);
 
 		Debug.Log("s = \n" + s);
 		ManuallyParse(s);

@@ -467,7 +467,6 @@ public class Menu : MonoBehaviour {
 				}
 				else
 				{
-					SFX.PlayOneShot(SFX.SFXType.Click);
 					ContinueGame();
 				}
 			}

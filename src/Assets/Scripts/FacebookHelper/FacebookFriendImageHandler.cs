@@ -25,6 +25,7 @@ public class FacebookFriendImageHandler : MonoBehaviour {
 			obj_id++;
 			
 			if( obj_id < images.Length && obj_id < fids.Length) {
+				state = EState.RETRIEVING_TEXTURE;
 				StartCoroutine(GetTexture());
 			}
 			else {

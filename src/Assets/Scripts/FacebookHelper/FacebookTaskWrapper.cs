@@ -72,8 +72,13 @@ public class FacebookTaskWrapper : MonoBehaviour {
 			return;
 		}
 
-		afterLogin = onDone;
-		afterLoginFailed = onLoginFailed;
+		// a sign-in under way goes on for this request too
+		bool pending = afterLogin != null;
+		afterLogin += onDone;
+		afterLoginFailed += onLoginFailed;
+		if (pending) {
+			return;
+		}
 		FacebookManager.sessionOpenedEvent += OnSessionOpened;
 		FacebookManager.loginFailedEvent += OnLoginFailed;
 		FacebookAndroid.login();
@@ -83,16 +88,22 @@ public class FacebookTaskWrapper : MonoBehaviour {
 		FacebookManager.sessionOpenedEvent -= OnSessionOpened;
 		FacebookManager.loginFailedEvent -= OnLoginFailed;
 		FacebookAccessToken = FacebookAndroid.getAccessToken();
-		if (afterLogin != null) {
-			afterLogin();
+		System.Action done = afterLogin;
+		afterLogin = null;
+		afterLoginFailed = null;
+		if (done != null) {
+			done();
 		}
 	}
 
 	private void OnLoginFailed(string error) {
 		FacebookManager.sessionOpenedEvent -= OnSessionOpened;
 		FacebookManager.loginFailedEvent -= OnLoginFailed;
-		if (afterLoginFailed != null) {
-			afterLoginFailed(error);
+		OnFailed failed = afterLoginFailed;
+		afterLogin = null;
+		afterLoginFailed = null;
+		if (failed != null) {
+			failed(error);
 		}
 	}
 

@@ -41,6 +41,7 @@ public class ServerManager : MonoBehaviour
     {
         Debug.Log ("ServerManager.OnFacebookUserIdReady !!!");
         FacebookTaskWrapper.me.onFacebookUserIdReady -= OnFacebookUserIdReady;
+        FacebookTaskWrapper.me.onFailed -= OnFailed;
         ServerManager.me.StartCoroutineRequestGameSettingsInfo ();
     }
 
@@ -48,6 +49,7 @@ public class ServerManager : MonoBehaviour
     {
         Debug.Log ("Server communication process has failed because \"" + reason + "\"");
         FacebookTaskWrapper.me.onFailed -= OnFailed;
+        FacebookTaskWrapper.me.onFacebookUserIdReady -= OnFacebookUserIdReady;
         ServerManager.me.TellMenuThatUpdateHasComplete ("OnFailed reason:" + reason);
     }
 

@@ -67,7 +67,8 @@ public class FileInspector:MonoBehaviour
     void OnGUI()
     {
         GUI.depth = 0;
-        GUI.Box(new Rect(0, 0, Screen.width, Screen.height), string.Empty);
+        if(page != EPage.HIDE)
+            GUI.Box(new Rect(0, 0, Screen.width, Screen.height), string.Empty);
         GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(ScreenUtils.myRatio, ScreenUtils.myRatio, 1.0f));
         GUI.skin = skin;
         switch(page)

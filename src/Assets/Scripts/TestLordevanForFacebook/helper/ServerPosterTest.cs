@@ -111,7 +111,7 @@ public class ServerPosterTest : MonoBehaviour
         
         if (www.error != null && www.error != string.Empty) {
             result = www.error;
-        } else if (www.text.Substring (0, 1) == "{") {
+        } else if (www.text.StartsWith ("{")) {
             result = www.text;
             Debug.Log("www.text\n" + www.text);
             Debug.Log("\t\t\tAbout to convert to json object");

@@ -73,6 +73,10 @@ public class AnimationController : MonoBehaviour {
 		allOfMe.Add (this);
 	}
 
+	void OnDestroy () {
+		allOfMe.Remove (this);
+	}
+
 	// Use this for initialization
 	void Start () {
 		ResetGame ();
@@ -314,6 +318,10 @@ public class AnimationController : MonoBehaviour {
 				return;
 			}
 			if (stuntAction == STUNT.DRIFT_R && stuntProps[(int) STUNT.DRIFT_L].cooldownTimer > 0.0f) {
+				return;
+			}
+			// the high chair and the drifts play only from idle
+			if (currentAnimName != IDLE && (stuntAction == STUNT.HIGHCHAIR || stuntAction == STUNT.DRIFT_L || stuntAction == STUNT.DRIFT_R)) {
 				return;
 			}
 
